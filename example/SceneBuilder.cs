@@ -80,8 +80,8 @@ public static class SceneBuilder {
 		Audio.GamePlaySound = Clip("GamePlaySound");
 		Audio.MainCoinSound = Clip("CoinSound");
 		Audio.MainPowerUPSound = Clip("PowerUPSound");
-		Audio.DeathSound = Clip("DeathSound");
-		Audio.ReviveSound = Clip("ReviveSound");
+		Audio.MainDeathSound = Clip("DeathSound");
+		Audio.MainReviveSound = Clip("ReviveSound");
 		Audio.ClickSound = Clip("ClickSound");
 		Audio.ErrorSound = Clip("ErrorSound");
 		Audio.UpgradeSound = Clip("UpgradeSound");

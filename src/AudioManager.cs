@@ -14,7 +14,9 @@ public class AudioManager : MonoBehaviour {
 	public AudioClip PowerUPSound;
 	public AudioClip MainPowerUPSound;
 	public AudioClip DeathSound;
+	public AudioClip MainDeathSound;
 	public AudioClip ReviveSound;
+	public AudioClip MainReviveSound;
 	public AudioClip ClickSound;
 	public AudioClip ErrorSound;
 	public AudioClip UpgradeSound;

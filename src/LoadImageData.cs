@@ -25,7 +25,7 @@ public class LoadImageData : MonoBehaviour {
 		}else if(!Texture.LoadImage(Request.bytes)){
 			Debug.LogError("Image "+Url+" not loaded: not an image");
 		}else{
-			Debug.Log("Image loaded: "+Texture.width+"x"+Texture.height);
+			Debug.Log("Image "+Url+" loaded: "+Texture.width+"x"+Texture.height);
 		}
 	}
 }

@@ -408,13 +408,13 @@ public class UIManager : MonoBehaviour {
 		if(Players[PlayerPrefs.GetInt("PlayerID",0)].DeathSound!=null){
 			AudioScript.DeathSound=Players[PlayerPrefs.GetInt("PlayerID",0)].DeathSound;
 		}else{
-			AudioScript.DeathSound=AudioScript.DeathSound;
+			AudioScript.DeathSound=AudioScript.MainDeathSound;
 		}
 		
 		if(Players[PlayerPrefs.GetInt("PlayerID",0)].ReviveSound!=null){
 			AudioScript.ReviveSound=Players[PlayerPrefs.GetInt("PlayerID",0)].ReviveSound;
 		}else{
-			AudioScript.ReviveSound=AudioScript.ReviveSound;
+			AudioScript.ReviveSound=AudioScript.MainReviveSound;
 		}
 		
 	}

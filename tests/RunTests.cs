@@ -128,6 +128,21 @@ public class RunTests : SceneTest {
 	}
 
 	[Fact]
+	public void ACharacterWithoutItsOwnSoundsGetsTheMainOnesBack(){
+		PlayerPrefs.SetInt("PlayerUnlocked3", 1);
+		PlayerPrefs.SetInt("PlayerID", 3);
+		Host.Start();
+		Click("OpenCharactersMenu");
+		Click("PurchaseCharacter");
+		Click("Back");
+		Click("Play");
+		Host.Wait(UI.CountDownTimer);
+		LoseOnTheFirstRock();
+		Assert.Contains("(sound) DeathSound", Log.ToString());
+		Assert.DoesNotContain("Night", Log.ToString());
+	}
+
+	[Fact]
 	public void PauseResumeAndBackDuringAPause(){
 		StartRun();
 		Host.Wait(0.3f);
