@@ -1325,7 +1325,7 @@ public class UIManager : MonoBehaviour {
 		if(StoreMenu){StoreMenu.gameObject.SetActive(false);}
 		if(PauseButton){PauseButton.gameObject.SetActive(false);}
 		CoinsInfo.text="0";
-		CoinsInfo.text="0";
+		ScoreInfo.text="0";
 		CoinsInfo.gameObject.SetActive(false);
 		ScoreInfo.gameObject.SetActive(false);
 		BackButton.gameObject.SetActive(false);

@@ -37,6 +37,7 @@ public class RunTests : SceneTest {
 		}
 		Assert.Equal(new[] { "3", "2", "1", "Go!!" }, Shown.Where(T => T != "").ToArray());
 		Assert.True(Controller.IsRunning);
+		Assert.Equal("0", UI.ScoreInfo.text);
 		Assert.True(UI.PauseButton.gameObject.activeSelf);
 		Assert.True(UI.ScoreInfo.gameObject.activeSelf && UI.CoinsInfo.gameObject.activeSelf);
 		Assert.Equal(1, PlayerPrefs.GetInt("MissionPlayGames"));
