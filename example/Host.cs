@@ -32,8 +32,14 @@ public static class Host {
 		return false;
 	}
 
+	/// <summary>Set by the console program: frames then take their time, as on a device.</summary>
+	public static bool RealTime;
+
 	public static void Wait(float Seconds){
-		for(float T = 0; T < Seconds - Frame / 2; T += Frame){ Engine.Step(Frame); }
+		for(float T = 0; T < Seconds - Frame / 2; T += Frame){
+			Engine.Step(Frame);
+			if(RealTime){ System.Threading.Thread.Sleep((int)(Frame * 1000)); }
+		}
 	}
 
 	/// <summary>Every active text with its text, and every active button.</summary>
