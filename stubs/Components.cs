@@ -39,7 +39,6 @@ namespace UnityEngine {
 	/// <summary>Falls under gravity each frame while not kinematic.</summary>
 	public class Rigidbody2D : Component {
 		public bool isKinematic;
-		public float gravityScale = 1f;
 		public Vector2 velocity;
 	}
 
@@ -49,7 +48,5 @@ namespace UnityEngine {
 		public Vector2 size = new Vector2(1, 1);
 	}
 
-	public class SpriteRenderer : Behaviour {
-		public Sprite sprite;
-	}
+	public class SpriteRenderer : Behaviour {}
 }

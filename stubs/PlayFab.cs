@@ -29,15 +29,13 @@ namespace PlayFab {
 		public static void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback){
 			if(string.IsNullOrEmpty(PlayFabSettings.TitleId)){ errorCallback(Fail("InvalidTitleId", "No title id is set.")); return; }
 			if(string.IsNullOrEmpty(request.CustomId)){ errorCallback(Fail("InvalidParams", "CustomId is required.")); return; }
-			bool New = false;
 			if(!Accounts.ContainsKey(request.CustomId)){
 				if(!request.CreateAccount){ errorCallback(Fail("AccountNotFound", "User not found")); return; }
 				Accounts[request.CustomId] = Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant();
 				UserData[Accounts[request.CustomId]] = new Dictionary<string, UserDataRecord>();
-				New = true;
 			}
 			SignedIn = Accounts[request.CustomId];
-			resultCallback(new LoginResult { PlayFabId = SignedIn, NewlyCreated = New });
+			resultCallback(new LoginResult { PlayFabId = SignedIn });
 		}
 
 		public static void GetTitleData(GetTitleDataRequest request, Action<GetTitleDataResult> resultCallback, Action<PlayFabError> errorCallback){
@@ -55,12 +53,12 @@ namespace PlayFab {
 
 		public static void GetAccountInfo(GetAccountInfoRequest request, Action<GetAccountInfoResult> resultCallback, Action<PlayFabError> errorCallback){
 			if(SignedIn == null){ errorCallback(Fail("NotAuthenticated", "Must be logged in to call this method")); return; }
-			resultCallback(new GetAccountInfoResult { AccountInfo = new UserAccountInfo { PlayFabId = SignedIn, Username = request.Username } });
+			resultCallback(new GetAccountInfoResult { AccountInfo = new UserAccountInfo { PlayFabId = SignedIn } });
 		}
 
 		public static void UpdateUserData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback, Action<PlayFabError> errorCallback){
 			if(SignedIn == null){ errorCallback(Fail("NotAuthenticated", "Must be logged in to call this method")); return; }
-			foreach(var Pair in request.Data){ UserData[SignedIn][Pair.Key] = new UserDataRecord { Value = Pair.Value, Permission = request.Permission }; }
+			foreach(var Pair in request.Data){ UserData[SignedIn][Pair.Key] = new UserDataRecord { Value = Pair.Value }; }
 			resultCallback(new UpdateUserDataResult());
 		}
 
@@ -80,14 +78,14 @@ namespace PlayFab {
 namespace PlayFab.ClientModels {
 
 	public class LoginWithCustomIDRequest { public string CustomId; public bool CreateAccount; }
-	public class LoginResult { public string PlayFabId; public bool NewlyCreated; }
+	public class LoginResult { public string PlayFabId; }
 	public class GetTitleDataRequest {}
 	public class GetTitleDataResult { public Dictionary<string, string> Data; }
 	public class GetAccountInfoRequest { public string Username; }
-	public class UserAccountInfo { public string PlayFabId; public string Username; }
+	public class UserAccountInfo { public string PlayFabId; }
 	public class GetAccountInfoResult { public UserAccountInfo AccountInfo; }
 	public enum UserDataPermission { Private, Public }
-	public class UserDataRecord { public string Value; public UserDataPermission Permission; }
+	public class UserDataRecord { public string Value; }
 	public class UpdateUserDataRequest { public Dictionary<string, string> Data; public UserDataPermission Permission; }
 	public class UpdateUserDataResult {}
 	public class GetUserDataRequest { public string PlayFabId; public List<string> Keys; }
