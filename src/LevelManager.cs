@@ -96,8 +96,9 @@ public class LevelManager : MonoBehaviour {
 		PlayerMovement Controller=UIManager.mee.Controller;
 		if(!Controller.IsRunning || Controller.IsPaused){return;}
 		
-		float Left=Camera.main.ScreenToWorldPoint(new Vector3(0,0,0)).x;
-		float Right=Camera.main.ScreenToWorldPoint(new Vector3(Screen.width,0,0)).x;
+		Camera View=Camera.main;
+		float Left=View.ScreenToWorldPoint(new Vector3(0,0,0)).x;
+		float Right=View.ScreenToWorldPoint(new Vector3(Screen.width,0,0)).x;
 		
 		// A wave left behind the screen is hidden, so that it can be placed again.
 		foreach(WaveVars W in Wave){

@@ -94,8 +94,9 @@ public class PlayerMovement : MonoBehaviour {
 	void Fly(){
 		bool Holding=Input.GetMouseButton(0);
 		Vector3 Pos=transform.position;
-		float Bottom=Camera.main.ScreenToWorldPoint(new Vector3(0,0,0)).y;
-		float Top=Camera.main.ScreenToWorldPoint(new Vector3(0,Screen.height,0)).y;
+		Camera View=Camera.main;
+		float Bottom=View.ScreenToWorldPoint(new Vector3(0,0,0)).y;
+		float Top=View.ScreenToWorldPoint(new Vector3(0,Screen.height,0)).y;
 		
 		Pos.x+=Speed*Time.deltaTime;
 		
@@ -116,8 +117,8 @@ public class PlayerMovement : MonoBehaviour {
 		GoingDown=Pos.y<transform.position.y;
 		transform.position=Pos;
 		
-		Vector3 Cam=Camera.main.transform.position;
-		Camera.main.transform.position=new Vector3(Pos.x+CameraOffset,Cam.y,Cam.z);
+		Vector3 Cam=View.transform.position;
+		View.transform.position=new Vector3(Pos.x+CameraOffset,Cam.y,Cam.z);
 		
 		// Each whole unit flown is a point.
 		while(Score<(int)(Pos.x-StartX)){
