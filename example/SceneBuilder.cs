@@ -72,6 +72,8 @@ public static class SceneBuilder {
 		Purchaser Store = Make("Purchaser", null).AddComponent<Purchaser>();
 		Store.ProductIDs = new string[] { "coins_pack", "coins_pack_large", "unlock_all_copters" };
 
+		// UIManager updates before AudioManager, which reads the "SoundON" pref that it writes.
+		UIManager UI = Make("UIManager", null).AddComponent<UIManager>();
 		GameObject AudioObj = Make("AudioManager", null);
 		AudioObj.AddComponent<AudioSource>();
 		AudioManager Audio = AudioObj.AddComponent<AudioManager>();
@@ -108,7 +110,6 @@ public static class SceneBuilder {
 		LevelManager.WaveVars[] NightWaves = { MakeWave("NightWave0", true), MakeWave("NightWave1", true) };
 
 		// The interface
-		UIManager UI = Make("UIManager", null).AddComponent<UIManager>();
 		Transform Canvas = Make("Canvas", null).transform;
 
 		UI.HomeMenu = Make("HomeMenu", Canvas);

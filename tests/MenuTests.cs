@@ -65,6 +65,9 @@ public class MenuTests : SceneTest {
 	public void SoundAndMusicTogglesAreKeptAfterARestart(){
 		Host.Start();
 		Click("ToggleSoundEffects");
+		Log.GetStringBuilder().Clear();
+		Click("OpenStore");
+		Assert.DoesNotContain("(sound)", Log.ToString());
 		Click("ToggleMusic");
 		Assert.Same(UI.SoundOFF, UI.SoundImage.sprite);
 		Assert.Same(UI.MusicOFF, UI.MusicImage.sprite);
