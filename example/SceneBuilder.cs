@@ -100,7 +100,7 @@ public static class SceneBuilder {
 		MissionsManager Missions = Make("MissionsManager", null).AddComponent<MissionsManager>();
 		Missions.Missions = new MissionsManager.MissionVars[] {
 			Mission(new MissionsManager.GoalVars { TotalDistance = 50 }, new MissionsManager.GoalVars { TotalCoins = 10 }, new MissionsManager.GoalVars { PlayGames = 2 }),
-			Mission(new MissionsManager.GoalVars { OneDistance = 100 }, new MissionsManager.GoalVars { UsePowerUP = 1, PowerUPName = "Boost" }, new MissionsManager.GoalVars { TotalPowerUPs = 3 }),
+			Mission(new MissionsManager.GoalVars { OneDistance = 100 }, new MissionsManager.GoalVars { UsePowerUP = 1, PowerUPName = "Token" }, new MissionsManager.GoalVars { TotalPowerUPs = 3 }),
 			Mission(new MissionsManager.GoalVars { OneCoins = 5 }, new MissionsManager.GoalVars { OnePowerUPs = 2 }, new MissionsManager.GoalVars { BlankScore = 30 }),
 			Mission(new MissionsManager.GoalVars { BeatScore = 1 }, new MissionsManager.GoalVars { OneDistance = 300 }, new MissionsManager.GoalVars { TotalCoins = 50 }),
 		};
@@ -144,10 +144,10 @@ public static class SceneBuilder {
 
 		UI.UpgradesMenu = Make("UpgradesMenu", Canvas, false);
 		Level.PowerUP = new LevelManager.PowerUPVars[] {
-			new LevelManager.PowerUPVars { Name = "Magnet", Description = "Pulls the coins in.", SpawnInGame = true, Price = 50, MaxLevel = 5, DefaultTime = 10, TimeToAdd = 2 },
-			new LevelManager.PowerUPVars { Name = "Shield", Description = "Guards against one hit.", SpawnInGame = true, Price = 75, MaxLevel = 4, DefaultTime = 8, TimeToAdd = 2 },
-			new LevelManager.PowerUPVars { Name = "Boost", Description = "Flies fast for a while.", Price = 100, MaxLevel = 1, DefaultTime = 5, ButtonDisplayTime = 5 },
-			new LevelManager.PowerUPVars { Name = "Doubler", Description = "Doubles the coins.", LastAllGame = true, Price = 150, MaxLevel = 1, ButtonDisplayTime = 5 },
+			new LevelManager.PowerUPVars { Name = "Orb", Description = "Picked up in flight; upgrades make it last longer.", SpawnInGame = true, Price = 50, MaxLevel = 5, DefaultTime = 10, TimeToAdd = 2 },
+			new LevelManager.PowerUPVars { Name = "Gem", Description = "Picked up in flight; upgrades make it last longer.", SpawnInGame = true, Price = 75, MaxLevel = 4, DefaultTime = 8, TimeToAdd = 2 },
+			new LevelManager.PowerUPVars { Name = "Token", Description = "Bought one at a time and used from its button as a run starts.", Price = 100, MaxLevel = 1, DefaultTime = 5, ButtonDisplayTime = 5 },
+			new LevelManager.PowerUPVars { Name = "Medal", Description = "Bought one at a time and used from its button as a run starts.", LastAllGame = true, Price = 150, MaxLevel = 1, ButtonDisplayTime = 5 },
 		};
 		for(int i = 0; i < Level.PowerUP.Length; i++){
 			LevelManager.PowerUPVars P = Level.PowerUP[i];

@@ -122,17 +122,17 @@ public class MenuTests : SceneTest {
 		PlayerPrefs.SetInt("Coins", 1000);
 		Host.Start();
 		Click("OpenUpgradesMenu");
-		LevelManager.PowerUPVars Magnet = LevelManager.mee.PowerUP[0];
-		Assert.Equal("50", Magnet.UpgradeButtonText.text);
+		LevelManager.PowerUPVars Orb = LevelManager.mee.PowerUP[0];
+		Assert.Equal("50", Orb.UpgradeButtonText.text);
 		Click("UpgradePowerUP0");
 		Assert.Equal(950, PlayerPrefs.GetInt("Coins"));
-		Assert.Equal(12, PlayerPrefs.GetInt("MagnetTime"));
-		Assert.Equal("100", Magnet.UpgradeButtonText.text);
-		Assert.Contains("(upgrade: 2/5)", Magnet.UpgradeText.text);
+		Assert.Equal(12, PlayerPrefs.GetInt("OrbTime"));
+		Assert.Equal("100", Orb.UpgradeButtonText.text);
+		Assert.Contains("(upgrade: 2/5)", Orb.UpgradeText.text);
 		for(int i = 0; i < 4; i++){ Click("UpgradePowerUP0"); }
-		Assert.Equal("Full!", Magnet.UpgradeButtonText.text);
+		Assert.Equal("Full!", Orb.UpgradeButtonText.text);
 		Assert.Equal(500, PlayerPrefs.GetInt("Coins"));
-		Assert.Equal(18, PlayerPrefs.GetInt("MagnetTime"));
+		Assert.Equal(18, PlayerPrefs.GetInt("OrbTime"));
 
 		Click("UpgradePowerUP2");
 		Assert.Equal(400, PlayerPrefs.GetInt("Coins"));
@@ -144,8 +144,8 @@ public class MenuTests : SceneTest {
 		Click("UpgradePowerUP3");
 		Assert.Contains("(sound) ErrorSound", Log.ToString());
 		Assert.Equal(10, PlayerPrefs.GetInt("Coins"));
-		Assert.Equal(1, PlayerPrefs.GetInt("ShieldLevel", 1));
-		Assert.Equal(0, PlayerPrefs.GetInt("DoublerAmount"));
+		Assert.Equal(1, PlayerPrefs.GetInt("GemLevel", 1));
+		Assert.Equal(0, PlayerPrefs.GetInt("MedalAmount"));
 	}
 
 	[Fact]

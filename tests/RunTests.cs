@@ -76,17 +76,17 @@ public class RunTests : SceneTest {
 
 	[Fact]
 	public void ConsumablesShowAtTheStartAndAreSpentForTheirTime(){
-		PlayerPrefs.SetInt("BoostAmount", 1);
-		PlayerPrefs.SetInt("DoublerAmount", 1);
+		PlayerPrefs.SetInt("TokenAmount", 1);
+		PlayerPrefs.SetInt("MedalAmount", 1);
 		Host.Start();
 		Click("Play");
 		Assert.True(UI.ConsPowerUPsUI[1].ConsPowerUPButton.gameObject.activeSelf);
 		Click("UseConsPowerUP0");
-		LevelManager.PowerUPVars Boost = LevelManager.mee.PowerUP[2];
-		Assert.Equal(0, PlayerPrefs.GetInt("BoostAmount"));
-		Assert.Equal(1, PlayerPrefs.GetInt("MissionUseBoost"));
+		LevelManager.PowerUPVars Token = LevelManager.mee.PowerUP[2];
+		Assert.Equal(0, PlayerPrefs.GetInt("TokenAmount"));
+		Assert.Equal(1, PlayerPrefs.GetInt("MissionUseToken"));
 		Assert.Equal(1, PlayerPrefs.GetInt("MissionTotalPowerUPs"));
-		Assert.True(Boost.Active && Boost.Used);
+		Assert.True(Token.Active && Token.Used);
 		Assert.False(UI.ConsPowerUPsUI[0].ConsPowerUPButton.gameObject.activeSelf);
 
 		Host.Wait(UI.CountDownTimer);
@@ -95,9 +95,9 @@ public class RunTests : SceneTest {
 		Assert.False(UI.ConsPowerUPsUI[1].ConsPowerUPButton.gameObject.activeSelf);
 		Click("ResumeGame");
 		Host.Wait(4.9f);
-		Assert.True(Boost.Active);
+		Assert.True(Token.Active);
 		Host.Wait(0.2f);
-		Assert.False(Boost.Active);
+		Assert.False(Token.Active);
 	}
 
 	[Fact]
