@@ -3,6 +3,7 @@ using PlayFab;
 using PlayFab.ClientModels;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Signs in with a device-based custom id, then copies title data keys into static fields on BmData
@@ -188,33 +189,33 @@ public class PlayFabManager : MonoBehaviour {
 				if (result.Data.ContainsKey("adddelay")) 
 				{    
 					
-					// Each delay must parse as a float in the device's current culture. A value
-					// that fails throws here, and the keys checked after it are left unset.
-					BmData.AddDelay = float.Parse(result.Data["adddelay"]);
+					// Each delay is a dotted decimal, read the same whatever the device's culture. A
+					// value that fails throws here, and the keys checked after it are left unset.
+					BmData.AddDelay = float.Parse(result.Data["adddelay"], CultureInfo.InvariantCulture);
 				}
 				
 				if (result.Data.ContainsKey("AddDelay_lf")) 
 				{    
 					
-					BmData.AddDelay_lf = float.Parse(result.Data["AddDelay_lf"]);
+					BmData.AddDelay_lf = float.Parse(result.Data["AddDelay_lf"], CultureInfo.InvariantCulture);
 				}
 				
 				if (result.Data.ContainsKey("AddDelay_menu")) 
 				{    
 					
-					BmData.AddDelay_menu = float.Parse(result.Data["AddDelay_menu"]);
+					BmData.AddDelay_menu = float.Parse(result.Data["AddDelay_menu"], CultureInfo.InvariantCulture);
 				}
 				
 				if (result.Data.ContainsKey("AddDelay_ls")) 
 				{    
 					
-					BmData.AddDelay_ls = float.Parse(result.Data["AddDelay_ls"]);
+					BmData.AddDelay_ls = float.Parse(result.Data["AddDelay_ls"], CultureInfo.InvariantCulture);
 				}
 				
 				if (result.Data.ContainsKey("AddtoAddDelay")) 
 				{    
 					
-					BmData.MAddDelay = float.Parse(result.Data["AddtoAddDelay"]);
+					BmData.MAddDelay = float.Parse(result.Data["AddtoAddDelay"], CultureInfo.InvariantCulture);
 				}
 				
 				
@@ -311,7 +312,8 @@ public class PlayFabManager : MonoBehaviour {
 			
 		{
 			
-			PlayFabId =mPlayFabId,
+			// Left unset, the backend reads the signed-in player's own data.
+			PlayFabId =null,
 			
 			Keys = null
 			

@@ -708,8 +708,6 @@ public class UIManager : MonoBehaviour {
 			
 		}else{
 			
-			// "Equipped" and "Equip" both contain "Equip". Play depends on this to tell an owned
-			// character from a locked one, whose button text is a price.
 			if(PlayerID==PlayerPrefs.GetInt("PlayerID",0)){
 				
 				BuyCharacterButtonText.text="Equipped";
@@ -1270,26 +1268,26 @@ public class UIManager : MonoBehaviour {
 		
 		if(PlayerPrefs.GetInt("ChallengeItems",0)==0){
 		  ChallengeItem1UI.color=new Color(ChallengeItem1UI.color.r,ChallengeItem1UI.color.g,ChallengeItem1UI.color.b,0.5f);
-		  ChallengeItem2UI.color=new Color(ChallengeItem1UI.color.r,ChallengeItem1UI.color.g,ChallengeItem1UI.color.b,0.5f);
-		  ChallengeItem3UI.color=new Color(ChallengeItem1UI.color.r,ChallengeItem1UI.color.g,ChallengeItem1UI.color.b,0.5f);
+		  ChallengeItem2UI.color=new Color(ChallengeItem2UI.color.r,ChallengeItem2UI.color.g,ChallengeItem2UI.color.b,0.5f);
+		  ChallengeItem3UI.color=new Color(ChallengeItem3UI.color.r,ChallengeItem3UI.color.g,ChallengeItem3UI.color.b,0.5f);
 		}
 		
 		if(PlayerPrefs.GetInt("ChallengeItems",0)==1){
 		  ChallengeItem1UI.color=new Color(ChallengeItem1UI.color.r,ChallengeItem1UI.color.g,ChallengeItem1UI.color.b,1f);
-		  ChallengeItem2UI.color=new Color(ChallengeItem1UI.color.r,ChallengeItem1UI.color.g,ChallengeItem1UI.color.b,0.5f);
-		  ChallengeItem3UI.color=new Color(ChallengeItem1UI.color.r,ChallengeItem1UI.color.g,ChallengeItem1UI.color.b,0.5f);
+		  ChallengeItem2UI.color=new Color(ChallengeItem2UI.color.r,ChallengeItem2UI.color.g,ChallengeItem2UI.color.b,0.5f);
+		  ChallengeItem3UI.color=new Color(ChallengeItem3UI.color.r,ChallengeItem3UI.color.g,ChallengeItem3UI.color.b,0.5f);
 		}
 		
 		if(PlayerPrefs.GetInt("ChallengeItems",0)==2){
 		  ChallengeItem1UI.color=new Color(ChallengeItem1UI.color.r,ChallengeItem1UI.color.g,ChallengeItem1UI.color.b,1f);
-		  ChallengeItem2UI.color=new Color(ChallengeItem1UI.color.r,ChallengeItem1UI.color.g,ChallengeItem1UI.color.b,1f);
-		  ChallengeItem3UI.color=new Color(ChallengeItem1UI.color.r,ChallengeItem1UI.color.g,ChallengeItem1UI.color.b,0.5f);
+		  ChallengeItem2UI.color=new Color(ChallengeItem2UI.color.r,ChallengeItem2UI.color.g,ChallengeItem2UI.color.b,1f);
+		  ChallengeItem3UI.color=new Color(ChallengeItem3UI.color.r,ChallengeItem3UI.color.g,ChallengeItem3UI.color.b,0.5f);
 		}
 		
 		if(PlayerPrefs.GetInt("ChallengeItems",0)==3){
 		  ChallengeItem1UI.color=new Color(ChallengeItem1UI.color.r,ChallengeItem1UI.color.g,ChallengeItem1UI.color.b,1f);
-		  ChallengeItem2UI.color=new Color(ChallengeItem1UI.color.r,ChallengeItem1UI.color.g,ChallengeItem1UI.color.b,1f);
-		  ChallengeItem3UI.color=new Color(ChallengeItem1UI.color.r,ChallengeItem1UI.color.g,ChallengeItem1UI.color.b,1f);
+		  ChallengeItem2UI.color=new Color(ChallengeItem2UI.color.r,ChallengeItem2UI.color.g,ChallengeItem2UI.color.b,1f);
+		  ChallengeItem3UI.color=new Color(ChallengeItem3UI.color.r,ChallengeItem3UI.color.g,ChallengeItem3UI.color.b,1f);
 		}
 		
 	}
@@ -1297,9 +1295,9 @@ public class UIManager : MonoBehaviour {
 	public void Play(){
         
 		
-		// A locked character's button shows its price instead of "Equip" or "Equipped". In that
-		// case the run does not start, and purchase item 2 is opened instead.
-		if(!BuyCharacterButtonText.text.Contains("Equip")){
+		// When the equipped character is locked, the run does not start, and purchase item 2 is
+		// opened instead.
+		if(!Players[PlayerPrefs.GetInt("PlayerID",0)].Unlocked){
 			MyToast.mee.MyShowToastMethod("Locked!, Unlock All Copters");
 			Purchaser.mee.BuyConsumableItem(2);
 			return; }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -18,9 +19,11 @@ public class BackendTests : SceneTest {
 	[Fact]
 	public void SignInCopiesTheKnownTitleDataKeys(){
 		TitleData("{\"needMenuAd\":\"yes\",\"showexternalad\":\"no_promo\",\"downloadgame\":\"game.two\",\"isinsale\":\"yes\"," +
-			"\"showads\":\"no\",\"morgamesIcons\":\"a#b\",\"adddelay\":\"3\",\"AddDelay_lf\":\"4\",\"AddDelay_menu\":\"5\"," +
+			"\"showads\":\"no\",\"morgamesIcons\":\"a#b\",\"adddelay\":\"3.5\",\"AddDelay_lf\":\"4\",\"AddDelay_menu\":\"5\"," +
 			"\"AddDelay_ls\":\"6\",\"AddtoAddDelay\":\"7\",\"GiftGamePackage\":\"gift.pkg\",\"GiftGameName\":\"Gift\"}");
 		BmData.forceOpen = "before";
+		var Culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		Host.Start();
 		Host.Wait(0.4f);
 		Assert.Equal("yes", BmData.showads);
@@ -32,9 +35,10 @@ public class BackendTests : SceneTest {
 		Assert.Equal("yes", BmData.isinsale);
 		Assert.Equal("no", BmData.showads);
 		Assert.Equal("before", BmData.forceOpen);
-		Assert.Equal(new float[] { 3, 4, 5, 6, 7 }, new[] { BmData.AddDelay, BmData.AddDelay_lf, BmData.AddDelay_menu, BmData.AddDelay_ls, BmData.MAddDelay });
+		Assert.Equal(new float[] { 3.5f, 4, 5, 6, 7 }, new[] { BmData.AddDelay, BmData.AddDelay_lf, BmData.AddDelay_menu, BmData.AddDelay_ls, BmData.MAddDelay });
 		Assert.Equal("gift.pkg", AppChecker.GiftGamePackage);
 		Assert.Equal("Gift", AppChecker.GiftGameName);
+		CultureInfo.CurrentCulture = Culture;
 
 		bool SignedIn = false;
 		PlayFabClientAPI.LoginWithCustomID(new LoginWithCustomIDRequest { CustomId = "a" + SystemInfo.deviceUniqueIdentifier }, R => SignedIn = true, E => {});

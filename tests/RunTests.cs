@@ -17,10 +17,8 @@ public class RunTests : SceneTest {
 
 	[Fact]
 	public void PlayCountsDownThenRuns_UnlessTheCharacterIsLocked(){
+		PlayerPrefs.SetInt("PlayerID", 2);
 		Host.Start();
-		Click("OpenCharactersMenu");
-		Click("CharactersNavigateRight");
-		Click("Back");
 		Click("Play");
 		Assert.Contains("Toast: Locked!, Unlock All Copters", Log.ToString());
 		Assert.Contains("Billing: unlock_all_copters not paid", Log.ToString());
@@ -28,6 +26,8 @@ public class RunTests : SceneTest {
 		Assert.True(UI.HomeMenu.activeSelf);
 
 		Click("OpenCharactersMenu");
+		Click("PurchaseCharacter");
+		Click("CharactersNavigateRight");
 		Click("Back");
 		Click("Play");
 		var Shown = new List<string>();
