@@ -122,8 +122,8 @@ public class PlayFabManager : MonoBehaviour {
 					
 					// The value has the form "flag_url": "yes_abc" gives the flag "yes" and the
 					// URL "abc". With no underscore the whole value becomes the flag and MenuAdUrl
-					// keeps its previous value. Parts after a second underscore are ignored.
-					resultaMydata=result.Data["showexternalad"].Split( new  char[] {'_'} );
+					// keeps its previous value. Only the first underscore splits, so the URL keeps its own.
+					resultaMydata=result.Data["showexternalad"].Split( new  char[] {'_'}, 2 );
 					BmData.needExternalAd = resultaMydata[0];
 					if (resultaMydata.Length > 1)
 					{

@@ -18,7 +18,7 @@ public class BackendTests : SceneTest {
 
 	[Fact]
 	public void SignInCopiesTheKnownTitleDataKeys(){
-		TitleData("{\"needMenuAd\":\"yes\",\"showexternalad\":\"no_promo\",\"downloadgame\":\"game.two\",\"isinsale\":\"yes\"," +
+		TitleData("{\"needMenuAd\":\"yes\",\"showexternalad\":\"no_promo_page\",\"downloadgame\":\"game.two\",\"isinsale\":\"yes\"," +
 			"\"showads\":\"no\",\"morgamesIcons\":\"a#b\",\"adddelay\":\"3.5\",\"AddDelay_lf\":\"4\",\"AddDelay_menu\":\"5\"," +
 			"\"AddDelay_ls\":\"6\",\"AddtoAddDelay\":\"7\",\"GiftGamePackage\":\"gift.pkg\",\"GiftGameName\":\"Gift\"}");
 		BmData.forceOpen = "before";
@@ -30,7 +30,7 @@ public class BackendTests : SceneTest {
 		Host.Wait(0.2f);
 		Assert.Equal("yes", BmData.NeedMenuAd);
 		Assert.Equal("no", BmData.needExternalAd);
-		Assert.Equal("promo", BmData.MenuAdUrl);
+		Assert.Equal("promo_page", BmData.MenuAdUrl);
 		Assert.Equal("game.two", BmData.GameToDownload);
 		Assert.Equal("yes", BmData.isinsale);
 		Assert.Equal("no", BmData.showads);
