@@ -11,7 +11,7 @@ using System.Globalization;
 /// </summary>
 public class PlayFabManager : MonoBehaviour {
 
-	string[] resultaMydata;
+	string[] titleDataParts;
 
 	public void Start()
 		
@@ -123,11 +123,11 @@ public class PlayFabManager : MonoBehaviour {
 					// The value has the form "flag_url": "yes_abc" gives the flag "yes" and the
 					// URL "abc". With no underscore the whole value becomes the flag and MenuAdUrl
 					// keeps its previous value. Only the first underscore splits, so the URL keeps its own.
-					resultaMydata=result.Data["showexternalad"].Split( new  char[] {'_'}, 2 );
-					BmData.needExternalAd = resultaMydata[0];
-					if (resultaMydata.Length > 1)
+					titleDataParts=result.Data["showexternalad"].Split( new  char[] {'_'}, 2 );
+					BmData.needExternalAd = titleDataParts[0];
+					if (titleDataParts.Length > 1)
 					{
-						BmData.MenuAdUrl = resultaMydata[1];
+						BmData.MenuAdUrl = titleDataParts[1];
 					}
 					
 					// This is an exact, case-sensitive match, so "Yes" does not start the cross
@@ -180,7 +180,7 @@ public class PlayFabManager : MonoBehaviour {
 				
 				if (result.Data.ContainsKey("morgamesIcons")) 
 				{    
-					resultaMydata=result.Data["morgamesIcons"].Split( new  char[] {'#'} );
+					titleDataParts=result.Data["morgamesIcons"].Split( new  char[] {'#'} );
 				}
 				
 				
