@@ -1350,16 +1350,16 @@ public class UIManager : MonoBehaviour {
 		
 		for(int i=0;i<Level.UnSpawnablePowerUP.Length;i++){
 			
-			int ID2=Level.UnSpawnablePowerUP[i];
+			int PowerUPID=Level.UnSpawnablePowerUP[i];
 			
-			if(PlayerPrefs.GetInt(Level.PowerUP[ID2].Name+"Amount",0)>0 && !Level.PowerUP[ID2].Used){
+			if(PlayerPrefs.GetInt(Level.PowerUP[PowerUPID].Name+"Amount",0)>0 && !Level.PowerUP[PowerUPID].Used){
 				
 				// ID is copied per iteration so that each listener keeps its own slot index.
 				int ID=i;
 				
 				if(ConsPowerUPsUI[i].ConsPowerUPButton){
 					ConsPowerUPsUI[i].ConsPowerUPButton.gameObject.SetActive(true);
-					ConsPowerUPsUI[i].ConsPowerUPImage.sprite=Level.PowerUP[ID2].Icon;
+					ConsPowerUPsUI[i].ConsPowerUPImage.sprite=Level.PowerUP[PowerUPID].Icon;
 					ConsPowerUPsUI[i].ConsPowerUPButton.onClick.AddListener(() => {
                   UseConsPowerUP(ID); });
 				}
@@ -1379,19 +1379,19 @@ public class UIManager : MonoBehaviour {
 	/// </summary>
 	public void UseConsPowerUP(int ID){
 		
-		int ID2=Level.UnSpawnablePowerUP[ID];
+		int PowerUPID=Level.UnSpawnablePowerUP[ID];
 		
 		PlayerPrefs.SetInt("MissionTotalPowerUPs",PlayerPrefs.GetInt("MissionTotalPowerUPs",0)+1);
 		PlayerPrefs.SetInt("TotalPowerUPs",PlayerPrefs.GetInt("TotalPowerUPs",0)+1);
 		
-		PlayerPrefs.SetInt("MissionUse"+Level.PowerUP[ID2].Name,
-						   PlayerPrefs.GetInt("MissionUse"+Level.PowerUP[ID2].Name,0)+1);
+		PlayerPrefs.SetInt("MissionUse"+Level.PowerUP[PowerUPID].Name,
+						   PlayerPrefs.GetInt("MissionUse"+Level.PowerUP[PowerUPID].Name,0)+1);
 		
-		PlayerPrefs.SetInt(Level.PowerUP[ID2].Name+"Amount",
-				   PlayerPrefs.GetInt(Level.PowerUP[ID2].Name+"Amount",0)-1);
+		PlayerPrefs.SetInt(Level.PowerUP[PowerUPID].Name+"Amount",
+				   PlayerPrefs.GetInt(Level.PowerUP[PowerUPID].Name+"Amount",0)-1);
 		
-		Level.EnablePowerUP(ID2);
-		Level.PowerUP[ID2].Used=true;
+		Level.EnablePowerUP(PowerUPID);
+		Level.PowerUP[PowerUPID].Used=true;
 		
 		PlaySound(AudioScript.PowerUPSound);
 		
