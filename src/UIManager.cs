@@ -1482,7 +1482,7 @@ public class UIManager : MonoBehaviour {
 			 	   MyToast.mee.MyShowToastMethod("No Enough coins,Buy Some coins..!"); 
 				// The coin purchase (item 0) is delayed by half a second so the toast appears
 				// first.
-				base.Invoke("openPurchasee",0.5f);
+				Invoke("openPurchasee",0.5f);
 				
 			}
 				
